@@ -74,12 +74,16 @@ namespace KFdPadicBD
 
         /// <summary>
         /// Keeps both values so that InicializaServer can rebuild the channel after a connection
-        /// failure. Any previous channel is replaced without being closed here.
+        /// failure. Any previous channel is aborted before it is replaced.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                (com as IClientChannel).Abort();
+            }
             com = new ServiceWrapper<ServiceReference.IKFdPadicWCF>(valueA, valueB).Channel;
         }
 
@@ -118,13 +122,10 @@ namespace KFdPadicBD
             }
             catch (TimeoutException ex)
             {
+                // The server may already have applied the delta, so it is not sent again: the
+                // channel is renewed for the next call and the caller gets the timeout.
                 InicializaServer();
-                resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (resultado == null)
-                {
-                    return DBNull.Value;
-                }
-                return resultado;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {               
@@ -583,8 +584,8 @@ namespace KFdPadicBD
             }
             catch (CommunicationException ex)
             {
-                // EjecutarSQL reconnects and retries once, both on connection failure and on
-                // timeout. An exception from the retry is not wrapped.
+                // EjecutarSQL reconnects and retries once on connection failure. An exception
+                // from the retry is not wrapped.
                 InicializaServer();
                 arrDataIN = (object[])pDataIN;
                 int resultado2 = com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
@@ -593,11 +594,9 @@ namespace KFdPadicBD
             }
             catch (TimeoutException ex)
             {
+                // The server may already have run the statement, so it is not sent again.
                 InicializaServer();
-                arrDataIN = (object[])pDataIN;
-                resultado = com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
-                pDataOUT = arrDataOUT;
-                return resultado;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {                

@@ -132,13 +132,18 @@ namespace KFdPadicBD.Tests
         {
             const string inactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
             string error;
-            int errores;
+            int errores, registros;
             object parametros = "p";
             Login();
+            padic.AS_ApplyUpdates("Reconexion", new byte[] { 1 }, -1, out errores, ref owner);
             Cortar();
-            Assert.Equal(0, padic.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
+            Assert.Equal(new byte[] { 1 }, padic.AS_GetRecords("Reconexion", -1, out registros, 0, "", ref parametros, ref owner));
+            // Tras un timeout la actualizacion y la sentencia no se reenvian, pero el canal se renueva.
             Cortar();
-            Assert.Equal(DBNull.Value, padic.AS_ApplyUpdates("Reconexion", new byte[] { 1 }, -1, out errores, ref owner));
+            Assert.StartsWith("System.TimeoutException", Assert.Throws<COMException>(() => padic.AS_ApplyUpdates("SinReenvio", new byte[] { 2 }, -1, out errores, ref owner)).Message);
+            Cortar();
+            Assert.StartsWith("System.TimeoutException", Assert.Throws<COMException>(() => padic.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error)).Message);
+            Assert.Equal("El proveedor SinReenvio no existe", Assert.Throws<COMException>(() => padic.AS_GetRecords("SinReenvio", -1, out registros, 0, "", ref parametros, ref owner)).Message);
             Cortar();
             Assert.EndsWith(inactividad, Assert.Throws<COMException>(() => padic.AS_Execute("Reconexion", "", ref parametros, ref owner)).Message);
             padic.Set_Appserver("127.0.0.1", puerto);
