@@ -14,7 +14,7 @@ namespace KFdPadicBD
     {
         #region Funciones Personalizadas
         
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
 
         int Generic(object pDataIN, out object pDataOUT); 
@@ -42,8 +42,8 @@ namespace KFdPadicBD
         private object g_data_in = null;
         private object g_data_out = null;
         private string g_Txterror = null;
-        private string g_valueA = null;
-        private string g_valueB = null;
+        private string g_Servidor = null;
+        private string g_Puerto = null;
         /// <summary>
         /// This is the user-facing text used when the failure is treated as an inactivity timeout.
         /// It is appended to the exception type name.
@@ -62,7 +62,7 @@ namespace KFdPadicBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Puerto);
 
             // Only a result of 1 is treated as a rejected login. ProgramLogin returns 0 when it
             // cannot reach the server, so the caller's retry then goes ahead on the new channel.
@@ -76,15 +76,15 @@ namespace KFdPadicBD
         /// Keeps both values so that InicializaServer can rebuild the channel after a connection
         /// failure. Any previous channel is aborted before it is replaced.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_Servidor = pStServidor;
+            g_Puerto = pStPuerto;
             if (com != null)
             {
                 (com as IClientChannel).Abort();
             }
-            com = new ServiceWrapper<ServiceReference.IKFdPadicWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKFdPadicWCF>(pStServidor, pStPuerto).Channel;
         }
 
         public object AS_ApplyUpdates (string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)

@@ -1,5 +1,5 @@
 // Abre el canal WCF hacia el servidor de aplicaciones.
-// valueA: host del servidor de aplicaciones; valueB: su puerto TCP.
+// pStServidor: host del servidor de aplicaciones; pStPuerto: su puerto TCP.
 using System.ServiceModel;
 
 namespace KactusDiscovery
@@ -8,14 +8,14 @@ namespace KactusDiscovery
     public class ServiceWrapper<T>
     {
         /// <summary>
-        /// Canal con sesion (NetTcpBinding sin seguridad) a net.tcp://valueA:valueB/KFdPadicWCF.
+        /// Canal con sesion (NetTcpBinding sin seguridad) a net.tcp://pStServidor:pStPuerto/KFdPadicWCF.
         /// </summary>
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/KFdPadicWCF");
+            EndpointAddress address = new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/KFdPadicWCF");
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
     }
