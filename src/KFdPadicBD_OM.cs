@@ -48,7 +48,7 @@ namespace KFdPadicBD
         /// This is the user-facing text used when the failure is treated as an inactivity timeout.
         /// It is appended to the exception type name.
         /// </summary>
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KFdPadic()
         {
@@ -125,7 +125,7 @@ namespace KFdPadicBD
                 // The server may already have applied the delta, so it is not sent again: the
                 // channel is renewed for the next call and the caller gets the timeout.
                 InicializaServer();
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {               
@@ -223,7 +223,7 @@ namespace KFdPadicBD
             {
                 // Here a timeout is not retried. The caller gets the exception type name followed
                 // by the inactivity message, asking the user to sign in again.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {                
@@ -248,7 +248,7 @@ namespace KFdPadicBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {   
@@ -273,7 +273,7 @@ namespace KFdPadicBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {                
@@ -298,7 +298,7 @@ namespace KFdPadicBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {                
@@ -324,7 +324,7 @@ namespace KFdPadicBD
             }
             catch (TimeoutException ex)
             {                
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {                
@@ -427,11 +427,11 @@ namespace KFdPadicBD
             {                
                 // Generic and the methods below do not reconnect. Connection loss and timeouts
                 // both report the inactivity message.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {                
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {                 
@@ -451,11 +451,11 @@ namespace KFdPadicBD
             }
             catch (CommunicationException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {                
@@ -475,11 +475,11 @@ namespace KFdPadicBD
             }
             catch (CommunicationException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {                
@@ -504,11 +504,11 @@ namespace KFdPadicBD
             }
             catch (CommunicationException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message); 
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad); 
             }
             catch (Exception ex)
             {                
@@ -530,11 +530,11 @@ namespace KFdPadicBD
             }
             catch (CommunicationException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {                
@@ -555,11 +555,11 @@ namespace KFdPadicBD
             }
             catch (CommunicationException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {                
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {                
@@ -596,7 +596,7 @@ namespace KFdPadicBD
             {
                 // The server may already have run the statement, so it is not sent again.
                 InicializaServer();
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {                
