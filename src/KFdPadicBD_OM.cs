@@ -147,7 +147,7 @@ namespace KFdPadicBD
                 Params = "";
             }
             object[] arrParams;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 arrParams = (object[])Params;
             }
@@ -366,9 +366,8 @@ namespace KFdPadicBD
                 //valores guardados para reconexion
                 g_data_in = p_data_in;
 
-                object[] arrparams = (object[])p_data_in;
                 object[] templog;
-                int resultado = com.ProgramLogin(arrparams, out templog, out p_txtError);
+                int resultado = com.ProgramLogin((object[])p_data_in, out templog, out p_txtError);
                 p_data_out = templog;
                 return resultado;
             }
@@ -493,9 +492,8 @@ namespace KFdPadicBD
             {
                 // Inside the try, a non-array argument fails the cast and is reported as a
                 // COMException carrying the InvalidCastException type name.
-                object[] arrTmp = (object[])pArrPrograma;
                 object[] templog;
-                com.BuscarPathProgramaArreglo(arrTmp, pStParams, pStTipUsua, pStCodUsua, out templog);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out templog);
                 pDataOUT = templog;
             }
             catch (FaultException ex)
@@ -520,9 +518,7 @@ namespace KFdPadicBD
         {
             try
             {
-                object[] arrTmp = (object[])pDataIN;
-                int resultado = com.GenerarRMT(arrTmp);
-                return resultado;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {                
@@ -546,8 +542,7 @@ namespace KFdPadicBD
         {
             try
             {
-                object[] arrTmp = (object[])pDataIN;
-                com.AsignaEmpresa(arrTmp);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {                
@@ -588,9 +583,9 @@ namespace KFdPadicBD
                 // from the retry is not wrapped.
                 InicializaServer();
                 arrDataIN = (object[])pDataIN;
-                int resultado2 = com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
+                resultado = com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
                 pDataOUT = arrDataOUT;                
-                return resultado2;
+                return resultado;
             }
             catch (TimeoutException ex)
             {
